@@ -356,9 +356,9 @@ namespace WinAutomation.Actions.Runtime
                         Variant variant43;
                         Variant variant44;
                         // Mode 2 against 1 runs this branch when the split gave more than one
-                        // token. When the branch is skipped, argument is not written in this pass.
-                        // It keeps the value from an earlier entry, or empty text on the first
-                        // pass.
+                        // token. Argument is emptied first, so when the branch is skipped the
+                        // program runs without arguments, not with those of an earlier entry.
+                        _Variables["argument"] = new TextVariant();
                         if (Conditionals.Conditionals.If(_Variables["applicationwithargument"].GetProperty("Count"), new NumericVariant(1m), 2, false))
                         {
                             if (JobStopRequestReceived) { throw new JobStoppedAbruptlyException(); }

@@ -32,8 +32,8 @@ public class MyJobTests : IDisposable
     [Fact]
     public void Launch_runs_each_entry_in_its_folder_with_its_arguments()
     {
-        Assert.Equal(0, Run(Entry("tool.sh one two"), Entry("tool.sh three")));
-        Assert.Equal(new[] { folder + "|one two", folder + "|three" }, Runs());
+        Assert.Equal(0, Run(Entry("tool.sh one two"), Entry("tool.sh three"), Entry("tool.sh")));
+        Assert.Equal(new[] { folder + "|one two", folder + "|three", folder + "|" }, Runs());
     }
 
     [Fact]
