@@ -461,24 +461,24 @@ namespace WinAutomation.Actions.Runtime
             {
                 return;
             }
-            catch (ActionException ex3)
+            catch (ActionException ex)
             {
                 // A stop that arrives while an action error is unwinding also returns without
                 // reporting.
                 if (JobStopRequestReceived) { return; }
-                errorCode = ex3.ID;
+                errorCode = ex.ID;
                 errorSource = nameOfFunctionUnderExecution;
                 errorReason = currentActionOfJobFunction;
-                errorMessage = ex3.Message;
-                exception = ex3.InnerException;
+                errorMessage = ex.Message;
+                exception = ex.InnerException;
             }
-            catch (Exception ex4)
+            catch (Exception ex)
             {
                 errorCode = -1;
                 errorSource = nameOfFunctionUnderExecution;
                 errorReason = currentActionOfJobFunction;
-                errorMessage = ex4.Message;
-                exception = ex4;
+                errorMessage = ex.Message;
+                exception = ex;
             }
             // The stopping event is raised before completion, and only on the paths that fall
             // through to here.
