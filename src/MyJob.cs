@@ -41,7 +41,7 @@ namespace WinAutomation.Actions.Runtime
             string nameOfFunctionUnderExecution = null;
             int currentActionOfJobFunction = 0;
             string errorSource = null;
-            int errorReason = 0;
+            int errorStep = 0;
             int errorCode = 0;
             string errorMessage = string.Empty;
             Exception exception = null;
@@ -468,7 +468,7 @@ namespace WinAutomation.Actions.Runtime
                 if (JobStopRequestReceived) { return; }
                 errorCode = ex.ID;
                 errorSource = nameOfFunctionUnderExecution;
-                errorReason = currentActionOfJobFunction;
+                errorStep = currentActionOfJobFunction;
                 errorMessage = ex.Message;
                 exception = ex.InnerException;
             }
@@ -476,14 +476,14 @@ namespace WinAutomation.Actions.Runtime
             {
                 errorCode = -1;
                 errorSource = nameOfFunctionUnderExecution;
-                errorReason = currentActionOfJobFunction;
+                errorStep = currentActionOfJobFunction;
                 errorMessage = ex.Message;
                 exception = ex;
             }
             // The stopping event is raised before completion, and only on the paths that fall
             // through to here.
             OnJobStopping(new JobStoppingEventArgs());
-            OnJobCompleted(errorCode, errorMessage, errorSource, errorReason, exception);
+            OnJobCompleted(errorCode, errorMessage, errorSource, errorStep, exception);
         }
 
     }
